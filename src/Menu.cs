@@ -155,7 +155,7 @@ public class Menu : MonoBehaviour
 
     public void ShowLeaderboards()
     {
-       
+        Social.ShowLeaderboardUI();
     }
 
     #region Audio Stuff
@@ -603,7 +603,7 @@ public class Menu : MonoBehaviour
         weightCanvas.SetActive(false);
         // A stage that was only previewed and not bought falls back to the saved stage when the
         // panel closes.
-        if (!PlayerPrefs.HasKey(carSpawner.carIndex + "_WEIGHTSTAGE_" + weightIndex + "_PURCHASED"))
+        if (!PlayerPrefs.HasKey(carSpawner.carIndex + "_WEIGHTINDEX_" + weightIndex + "_PURCHASED"))
         {
             weightIndex = PlayerPrefs.GetInt(carSpawner.carIndex + "_WEIGHTINDEX");
         }
@@ -653,8 +653,7 @@ public class Menu : MonoBehaviour
                 carSpawner.ShowRollcage(false);
                 break;
         }
-        // The purchase flag is keyed "_WEIGHTINDEX_", which is what BuyWeightStage writes;
-        // BackFromWeight checks a "_WEIGHTSTAGE_" key instead.
+        // The purchase flag is keyed "_WEIGHTINDEX_", which is what BuyWeightStage writes.
         if (PlayerPrefs.HasKey(carSpawner.carIndex + "_WEIGHTINDEX_" + weightIndex + "_PURCHASED") || weightIndex == 0)
         {
             purchaseWeightButton.SetActive(false);
@@ -1109,9 +1108,9 @@ public class Menu : MonoBehaviour
         // Car 0 is always owned. Leaving on an unbought car respawns the last saved car.
         if (!PlayerPrefs.HasKey(carSpawner.carIndex + "_CARPURCHASED") && carSpawner.carIndex != 0)
         {
-            // Spawns first, then sets the index, so carIndex matches the car that was restored.
-            carSpawner.SpawnCar(PlayerPrefs.GetInt("CARINDEX"));
+            // Sets the index first, so the spawn, its tuning and its paint all read the restored car.
             carSpawner.carIndex = PlayerPrefs.GetInt("CARINDEX");
+            carSpawner.SpawnCar(carSpawner.carIndex);
         }
         else
         {

@@ -199,6 +199,7 @@ public class ScoreListener : MonoBehaviour {
             PlayerPrefs.Save();
         }
         specialEventBonus_.text = PlayerPrefs.GetInt(sceneName + "_HIGHSCORE").ToString();
+        Social.ReportScore(Mathf.RoundToInt(score), leaderboardId, success => { });
 
 		if (ads.HasRewardedVideo()) doubleMoneyButton.SetActive(true);
 		else doubleMoneyButton.SetActive(false);
