@@ -91,7 +91,7 @@ public static class Scenes
         painter.rimColor = rimPaint;
         CheckPoints checkPoints = new GameObject("Checkpoints").AddComponent<CheckPoints>();
         checkPoints.checkpoint = checkpoint;
-        checkPoints.points = new[] { new Vector3(0, 0, 60), new Vector3(40, 0, 100), new Vector3(-30, 0, 40) }
+        checkPoints.points = new[] { new Vector3(30, 0, 30), new Vector3(-40, 0, 80), new Vector3(0, 0, 120) }
             .Select((at, i) => { GameObject point = new GameObject("Point" + i); point.transform.position = at; return point.transform; }).ToArray();
         ScoreListener score = new GameObject("Score Listener").AddComponent<ScoreListener>();
         score.sceneName = scene;
@@ -170,6 +170,7 @@ public static class Scenes
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent.transform;
+        go.transform.localPosition = Vector3.zero;
         return go;
     }
 
