@@ -5,19 +5,13 @@ using Xunit;
 
 public class GarageTests : Scene
 {
-    static Menu Garage(params object[] prefs)
-    {
-        Open("Menu", prefs);
-        return Find<Menu>();
-    }
-
     static CarSpawnerMenu Spawner { get { return Find<CarSpawnerMenu>(); } }
     static int Money { get { return PlayerPrefs.GetInt("MONEY"); } }
 
     [Fact]
     public void OpeningTheGarage_ShowsTheSavedCarParkedWithItsPaintRimsAndTuning()
     {
-        Menu menu = Garage("MONEY", 5000, "CARINDEX", 1, "1_CARPURCHASED", 1, "1_CARCOLOR_R", 0.2f, "1_CARCOLOR_G", 0.4f, "1_CARCOLOR_B", 0.6f,
+        Menu menu = Open<Menu>("Menu", "MONEY", 5000, "CARINDEX", 1, "1_CARPURCHASED", 1, "1_CARCOLOR_R", 0.2f, "1_CARCOLOR_G", 0.4f, "1_CARCOLOR_B", 0.6f,
             "1_RIMINDEX", 2, "1_2_RIMPURCHASED", 1, "1_SUSPENSIONHEIGHT", 0.15f, "1_FRONTCAMBER", -5f, "1_FRONTOFFSET", 0.05f);
 
         Assert.Equal("Coupe (Clone)", Spawner.spawnedCar.name);
@@ -46,7 +40,7 @@ public class GarageTests : Scene
     [Fact]
     public void BrowsingCars_ShowsPriceAndArrows_AndBuyingChargesAndSelects()
     {
-        Menu menu = Garage("MONEY", 100000);
+        Menu menu = Open<Menu>("Menu", "MONEY", 100000);
         menu.ToGarage();
         menu.NextCar();
         Assert.Equal("$40000", menu.carPrice.text);
@@ -67,7 +61,7 @@ public class GarageTests : Scene
     [Fact]
     public void LeavingOnAnUnboughtCar_BringsBackTheSavedCarWithItsOwnRimAndHeight()
     {
-        Menu menu = Garage("0_RIMINDEX", 1, "0_1_RIMPURCHASED", 1, "0_SUSPENSIONHEIGHT", 0.1f);
+        Menu menu = Open<Menu>("Menu", "0_RIMINDEX", 1, "0_1_RIMPURCHASED", 1, "0_SUSPENSIONHEIGHT", 0.1f);
         menu.ToGarage();
         menu.NextCar();
         Game.Wait(0.1f);
@@ -84,7 +78,7 @@ public class GarageTests : Scene
     [Fact]
     public void BrowsingRims_SwapsAllFourWheelsAndMovesTheDiscs_BuyingSavesAndLeavingReverts()
     {
-        Menu menu = Garage("MONEY", 50000);
+        Menu menu = Open<Menu>("Menu", "MONEY", 50000);
         menu.ToGarage();
         menu.ToRimSelect();
         menu.NextRim();
@@ -108,7 +102,7 @@ public class GarageTests : Scene
     [Fact]
     public void Painting_PreviewsOnTheCar_BuyingSavesPerCarAndRim_LeavingRestores()
     {
-        Menu menu = Garage();
+        Menu menu = Open<Menu>("Menu");
         Material paint = Spawner.cars[0].carColor;
         menu.ToGarage();
         menu.ToPaint();
@@ -140,7 +134,7 @@ public class GarageTests : Scene
     [Fact]
     public void Suspension_SlidersStartFromTheSave_AndSettingAppliesAndSaves()
     {
-        Menu menu = Garage();
+        Menu menu = Open<Menu>("Menu");
         menu.ToGarage();
         menu.ToSuspension();
         Assert.Equal(0.2f, menu.height.value, 3);
@@ -164,7 +158,7 @@ public class GarageTests : Scene
     [Fact]
     public void EngineStages_ShowPowerAndPrice_BuyingSaves_LeavingDropsAPreview()
     {
-        Menu menu = Garage("MONEY", 100000, "CARINDEX", 1, "1_CARPURCHASED", 1);
+        Menu menu = Open<Menu>("Menu", "MONEY", 100000, "CARINDEX", 1, "1_CARPURCHASED", 1);
         menu.ToGarage();
         menu.ToEngine();
         menu.SetStage(2);
@@ -185,7 +179,7 @@ public class GarageTests : Scene
     [Fact]
     public void WeightStages_ShowWeightAndCage_BuyingSaves_LeavingDropsAPreview()
     {
-        Menu menu = Garage("MONEY", 10000, "CARINDEX", 1, "1_CARPURCHASED", 1);
+        Menu menu = Open<Menu>("Menu", "MONEY", 10000, "CARINDEX", 1, "1_CARPURCHASED", 1);
         menu.ToGarage();
         menu.ToWeight();
         menu.SetWeightStage(2);
@@ -206,7 +200,7 @@ public class GarageTests : Scene
     [Fact]
     public void GarageRooms_ChangeTheTexture_BuyingCosts100000_LeavingRevertsAnUnboughtRoom()
     {
-        Menu menu = Garage("MONEY", 150000);
+        Menu menu = Open<Menu>("Menu", "MONEY", 150000);
         menu.ToGarage();
         menu.ToGaragePurchase();
         menu.NextGarage();
@@ -226,7 +220,7 @@ public class GarageTests : Scene
     [Fact]
     public void TrackSelect_UnlocksBy30000_IgnoresLockedTracks_AndStartsTheNightRound()
     {
-        Menu menu = Garage("ParkingLot_HIGHSCORE", 30000, "Docks_HIGHSCORE", 29999);
+        Menu menu = Open<Menu>("Menu", "ParkingLot_HIGHSCORE", 30000, "Docks_HIGHSCORE", 29999);
         Assert.True(menu.sceneButtons[1].isPlayable);
         Assert.False(menu.sceneButtons[2].isPlayable);
         menu.SetSceneIndex(5);
@@ -249,7 +243,7 @@ public class GarageTests : Scene
     [Fact]
     public void Graphics_ChangingSetsAndSavesTheLevel_AndHighlightsIt()
     {
-        Menu menu = Garage();
+        Menu menu = Open<Menu>("Menu");
         Assert.Equal(Color.white, menu.highButton.GetComponent<Text>().color);
 
         menu.ChangeGraphics(0);
@@ -264,7 +258,7 @@ public class GarageTests : Scene
     [Fact]
     public void SocialLinks_OpenTheirLink_AndPay10000Once()
     {
-        Menu menu = Garage("MONEY", 500);
+        Menu menu = Open<Menu>("Menu", "MONEY", 500);
         string output = Output(() => { menu.ToObrezaRacing(); menu.ToAllaRoGames(); });
 
         Assert.Contains("Opened link https://racingteam.example/", output);
@@ -277,7 +271,7 @@ public class GarageTests : Scene
     [Fact]
     public void Screens_OpenAndClose()
     {
-        Menu menu = Garage();
+        Menu menu = Open<Menu>("Menu");
         menu.ToSceneSelect();
         Assert.True(menu.playCanvas.activeSelf && !menu.mainCanvas.activeSelf);
         menu.ToSettings();
@@ -296,7 +290,7 @@ public class GarageTests : Scene
     [Fact]
     public void MenuSounds_PlayWithoutCuttingAPlayingSound()
     {
-        Menu menu = Garage();
+        Menu menu = Open<Menu>("Menu");
         AudioSource source = menu.GetComponent<AudioSource>();
         menu.PlayAudio(menu.click1);
         menu.PlayRandomRepair();
@@ -313,10 +307,10 @@ public class GarageTests : Scene
     [Fact]
     public void Leaderboards_ListTheScoresThatGameOverReported()
     {
-        Open("ParkingLot");
+        Open<ScoreListener>("ParkingLot");
         Find<ScoreListener>().score = 1234.4f;
         Find<ScoreListener>().GameOver();
-        Menu menu = Garage();
+        Menu menu = Open<Menu>("Menu");
 
         string output = Output(menu.ShowLeaderboards);
 
@@ -337,7 +331,7 @@ public class GarageTests : Scene
     [InlineData("BuyGarage", 100000, true)]
     public void Purchases_ChargeWhenMoneySuffices_ElseOpenTheMoreMoneyScreen(string purchase, int money, bool bought)
     {
-        Menu menu = Garage("MONEY", money, "CARINDEX", 1, "1_CARPURCHASED", 1);
+        Menu menu = Open<Menu>("Menu", "MONEY", money, "CARINDEX", 1, "1_CARPURCHASED", 1);
         menu.ToGarage();
         if (purchase == "BuyCar") menu.NextCar();
         if (purchase == "BuyRim") { menu.ToRimSelect(); menu.NextRim(); }

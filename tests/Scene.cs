@@ -12,8 +12,9 @@ public abstract class Scene
 {
     protected Scene() { Game.Reset(); }
 
-    /// <summary>Saves the given key and value pairs, then opens the scene and lets its car settle.</summary>
-    protected static void Open(string scene, params object[] prefs)
+    /// <summary>Saves the given key and value pairs, opens the scene, lets its car settle and
+    /// gives the scene's T.</summary>
+    protected static T Open<T>(string scene, params object[] prefs) where T : class
     {
         for (int i = 0; i < prefs.Length; i += 2)
         {
@@ -24,6 +25,7 @@ public abstract class Scene
         }
         Game.Load(scene);
         Game.Wait(0.1f);
+        return Find<T>();
     }
 
     protected static T Find<T>() where T : class { return Object.FindObjectOfType(typeof(T)) as T; }

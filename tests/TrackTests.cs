@@ -4,12 +4,6 @@ using Xunit;
 
 public class TrackTests : Scene
 {
-    static ScoreListener Round(params object[] prefs)
-    {
-        Open("ParkingLot", prefs);
-        return Find<ScoreListener>();
-    }
-
     static RCC_CarControllerV3 Car { get { return Find<RCC_CarControllerV3>(); } }
 
     static void Drift(float speed, float angle)
@@ -22,7 +16,7 @@ public class TrackTests : Scene
     [Fact]
     public void TheSavedCar_SpawnsWithItsUpgradesPaintAndNightLights()
     {
-        Open("ParkingLot", "CARINDEX", 1, "1_STAGEINDEX", 2, "1_POWER", 600, "1_WEIGHTINDEX", 3, "1_FRONTCAMBER", -4f, "1_REARCAMBER", -2f,
+        Open<CarSpawner>("ParkingLot", "CARINDEX", 1, "1_STAGEINDEX", 2, "1_POWER", 600, "1_WEIGHTINDEX", 3, "1_FRONTCAMBER", -4f, "1_REARCAMBER", -2f,
             "1_FRONTOFFSET", 0.05f, "1_SUSPENSIONHEIGHT", 0.15f, "1_RIMINDEX", 1, "1_CARCOLOR_R", 0f, "1_CARCOLOR_G", 0.7f, "1_CARCOLOR_B", 0f, "ISNIGHT", 1, "CONTROL_TYPE", 1);
         Game.Wait(0.5f);
 
@@ -45,7 +39,7 @@ public class TrackTests : Scene
     [Fact]
     public void TiltControl_FlipsTheSavedTypeAndTheCarPackageSetting()
     {
-        Round();
+        Open<ScoreListener>("ParkingLot");
         Find<CarSpawner>().TiltControl();
         Assert.Equal(1, PlayerPrefs.GetInt("CONTROL_TYPE"));
         Assert.True(RCC_Settings.Instance.useAccelerometerForSteering);
@@ -58,7 +52,7 @@ public class TrackTests : Scene
     [Fact]
     public void Drifting_ScoresPoints_AndBanksTheDriftOneSecondAfterItEnds()
     {
-        ScoreListener round = Round();
+        ScoreListener round = Open<ScoreListener>("ParkingLot");
         Drift(100, 0.5f);
         Game.Wait(1f);
         Assert.Equal(1100f, round.tmpScore, 0);
@@ -79,7 +73,7 @@ public class TrackTests : Scene
     [InlineData(60f, 60f)]
     public void TheDriftEntryBonus_IsTheSpeedFrom60Up(float speed, float bonus)
     {
-        ScoreListener round = Round();
+        ScoreListener round = Open<ScoreListener>("ParkingLot");
         Drift(speed, 0f);
         Game.Wait(0.1f);
         Assert.Equal(bonus, round.tmpScore);
@@ -88,7 +82,7 @@ public class TrackTests : Scene
     [Fact]
     public void TheRound_CountsDownAndEndsInGameOverWithAnAdvertHalfASecondLater()
     {
-        ScoreListener round = Round("MONEY", 100);
+        ScoreListener round = Open<ScoreListener>("ParkingLot", "MONEY", 100);
         Game.Wait(1f);
         Assert.Equal("2:59", round.timer.text);
         round.time = 1;
@@ -116,7 +110,7 @@ public class TrackTests : Scene
     [InlineData(120, "2:00")]
     public void TheTimer_ShowsMinutesAndTwoDigitSeconds(int seconds, string shown)
     {
-        ScoreListener round = Round();
+        ScoreListener round = Open<ScoreListener>("ParkingLot");
         round.time = seconds;
         round.UpdateTimer();
         Assert.Equal(shown, round.timer.text);
@@ -125,7 +119,7 @@ public class TrackTests : Scene
     [Fact]
     public void AHighScore_IsKeptUntilBeaten()
     {
-        ScoreListener round = Round("ParkingLot_HIGHSCORE", 5000);
+        ScoreListener round = Open<ScoreListener>("ParkingLot", "ParkingLot_HIGHSCORE", 5000);
         round.score = 4000;
         round.GameOver();
         Assert.Equal(5000, PlayerPrefs.GetInt("ParkingLot_HIGHSCORE"));
@@ -135,7 +129,7 @@ public class TrackTests : Scene
     [Fact]
     public void TheRewardedVideo_PaysTheMoneyAgainAndShowsTwiceTheAmount()
     {
-        ScoreListener round = Round();
+        ScoreListener round = Open<ScoreListener>("ParkingLot");
         round.score = 700;
         round.GameOver();
         Assert.True(round.doubleMoneyButton.activeSelf);
@@ -151,7 +145,7 @@ public class TrackTests : Scene
     [Fact]
     public void Pausing_StopsTimeSoundAndTheCountdown_ResumingStartsThem()
     {
-        ScoreListener round = Round();
+        ScoreListener round = Open<ScoreListener>("ParkingLot");
         round.PauseGame();
         Game.Wait(3f);
         Assert.Equal(180, round.time);
@@ -170,7 +164,7 @@ public class TrackTests : Scene
     [Fact]
     public void BackToTheMenu_RestoresTimeAndSound_PutsTheGlowOut_AndReloadsAdverts()
     {
-        ScoreListener round = Round();
+        ScoreListener round = Open<ScoreListener>("ParkingLot");
         Car.brakeInput = 1f;
         Game.Wait(0.1f);
         round.FinalAd();
@@ -189,7 +183,7 @@ public class TrackTests : Scene
     [Fact]
     public void CheckpointMode_GivesA60SecondRound_AndTheArrowTurnsToTheCheckpoint()
     {
-        ScoreListener round = Round("GAMEMODE", "Checkpoint");
+        ScoreListener round = Open<ScoreListener>("ParkingLot", "GAMEMODE", "Checkpoint");
         CheckPoints checkPoints = Find<CheckPoints>();
         Assert.Equal(60, round.time);
         Assert.Equal(new Vector3(30, 0, 30), checkPoints.spawnedCheckpoint.transform.position);
@@ -207,7 +201,7 @@ public class TrackTests : Scene
     [InlineData(5.1f, false)]
     public void ACheckpointWithinReach_AddsTimeAndSpawnsTheNext(float distance, bool taken)
     {
-        ScoreListener round = Round("GAMEMODE", "Checkpoint");
+        ScoreListener round = Open<ScoreListener>("ParkingLot", "GAMEMODE", "Checkpoint");
         CheckPoints checkPoints = Find<CheckPoints>();
         Car.transform.position = new Vector3(30 - distance, 0, 30);
 
@@ -220,7 +214,7 @@ public class TrackTests : Scene
     [Fact]
     public void TyreSmokeAndBrakeGlow_FollowTheCar()
     {
-        Round();
+        Open<ScoreListener>("ParkingLot");
         Drift(80, 0.5f);
         Car.brakeInput = 0.5f;
         Game.Wait(0.1f);
@@ -233,7 +227,7 @@ public class TrackTests : Scene
     [Fact]
     public void TimedDestruction_RemovesTheObjectAfterItsTimeOut_LeavingItsChildren()
     {
-        Round();
+        Open<ScoreListener>("ParkingLot");
         Game.Wait(2.8f);
         Assert.NotNull(GameObject.Find("Start Lights"));
 
@@ -246,11 +240,11 @@ public class TrackTests : Scene
     [Fact]
     public void ASpoiler_GoesUnderTheCarsAnchor_FromEitherSpawner()
     {
-        Round();
+        Open<ScoreListener>("ParkingLot");
         Find<CarSpawner>().SpawnSpoiler(Car, Find<RCC_ChangableSpoilers>().cars[0]);
         Assert.Equal("spoiler1", Find<CarSpawner>().spoiler.transform.parent.name);
 
-        Open("Menu");
+        Open<Menu>("Menu");
         CarSpawnerMenu spawner = Find<CarSpawnerMenu>();
         spawner.SpawnSpoiler(Car, Find<RCC_ChangableSpoilers>().cars[0]);
 
