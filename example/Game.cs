@@ -73,36 +73,41 @@ public static class Game
     public static object Run(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        object result = null;
         if (words[0] == "wait") Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
         else if (words[0] == "load") Load(words[1]);
+        else if (words.Length == 3 && words[1] == "=") Set(words[0], words[2]);
+        else result = Call(words[0], words.Skip(1).ToArray());
+        // A click ends its frame: what it destroyed goes, and a scene it asked for loads.
+        Engine.EndOfFrame();
+        return result;
+    }
+
+    static object Call(string path, string[] args)
+    {
+        object target = Owner(path, out Type type, out string member);
+        MethodInfo method = type.GetMethods(Members).FirstOrDefault(m => m.Name == member
+            && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && args.Length <= m.GetParameters().Length);
+        if (method == null) return Get(target, type, member);
+        return method.Invoke(target, method.GetParameters().Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray());
+    }
+
+    static void Set(string path, string text)
+    {
+        object target = Owner(path, out Type type, out string member);
+        if (Field(type, member) is FieldInfo f) f.SetValue(target, Parse(text, f.FieldType));
         else
         {
-            int dot = words[0].LastIndexOf('.');
-            object target = Evaluate(words[0].Substring(0, dot), out Type type);
-            string member = words[0].Substring(dot + 1);
-            string[] args = words.Skip(1).ToArray();
-            if (args.Length == 2 && args[0] == "=")
-            {
-                FieldInfo f = type.GetField(member, Members);
-                if (f != null) f.SetValue(target, Parse(args[1], f.FieldType));
-                else
-                {
-                    PropertyInfo p = type.GetProperty(member, Members) ?? throw new Exception(type.Name + " has no " + member);
-                    p.SetValue(target, Parse(args[1], p.PropertyType));
-                }
-            }
-            else
-            {
-                MethodInfo method = type.GetMethods(Members).FirstOrDefault(m => m.Name == member
-                    && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && args.Length <= m.GetParameters().Length);
-                object result = method == null ? Get(target, type, member)
-                    : method.Invoke(target, method.GetParameters().Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray());
-                Engine.EndOfFrame();
-                return result;
-            }
-            Engine.EndOfFrame();
+            PropertyInfo p = (PropertyInfo)Field(type, member);
+            p.SetValue(target, Parse(text, p.PropertyType));
         }
-        return null;
+    }
+
+    /// <summary>The object that holds the path's last member, and that member's name.</summary>
+    static object Owner(string path, out Type type, out string member)
+    {
+        member = path.Substring(path.LastIndexOf('.') + 1);
+        return Evaluate(path.Substring(0, path.LastIndexOf('.')), out type);
     }
 
     /// <summary>A type's object in the loaded scene (or its static side), then its members in turn.</summary>
@@ -124,14 +129,18 @@ public static class Game
         return value;
     }
 
+    // A field or property, with "[i]" picking an item of it.
     static object Get(object target, Type type, string segment)
     {
         Match m = Segment.Match(segment);
-        FieldInfo f = type.GetField(m.Groups[1].Value, Members);
-        PropertyInfo p = f == null ? type.GetProperty(m.Groups[1].Value, Members) : null;
-        if (f == null && p == null) throw new Exception(type.Name + " has no " + m.Groups[1].Value);
-        object value = f != null ? f.GetValue(target) : p.GetValue(target);
+        MemberInfo member = Field(type, m.Groups[1].Value);
+        object value = member is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)member).GetValue(target);
         return m.Groups[2].Success ? ((IList)value)[int.Parse(m.Groups[2].Value)] : value;
+    }
+
+    static MemberInfo Field(Type type, string name)
+    {
+        return (MemberInfo)type.GetField(name, Members) ?? type.GetProperty(name, Members) ?? throw new Exception(type.Name + " has no " + name);
     }
 
     static object Parse(string text, Type type)

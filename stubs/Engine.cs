@@ -73,9 +73,9 @@ namespace UnityEngine
             SceneLoads++;
             pendingAwake = new List<MonoBehaviour>();
             if (SceneBuilder != null) SceneBuilder(name);
-            List<MonoBehaviour> made = pendingAwake;
+            List<MonoBehaviour> waking = pendingAwake;
             pendingAwake = null;
-            foreach (MonoBehaviour m in made.OrderBy(m => m.gameObject.order))
+            foreach (MonoBehaviour m in waking.OrderBy(m => m.gameObject.order))
             {
                 if (!m.destroyed && !IsAsset(m.gameObject)) Wake(m);
             }
@@ -149,7 +149,7 @@ namespace UnityEngine
         internal static void DestroyNow(Object o)
         {
             // A Transform goes only with its game object.
-            if (o.destroyed || (o is Transform && !((Transform)o).gameObject.destroyed)) return;
+            if (o.destroyed || (o is Transform t && !t.gameObject.destroyed)) return;
             o.destroyed = true;
             if (o is GameObject go)
             {
