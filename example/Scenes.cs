@@ -25,9 +25,9 @@ public static class Scenes
     static Texture[] garageTextures;
     static AudioClip[] clicks, repairSounds, paintSounds;
 
-    public static bool Build(string scene)
+    public static void Build(string scene)
     {
-        if (scene != "Menu" && !Tracks.Contains(scene)) return false;
+        if (scene != "Menu" && !Tracks.Contains(scene)) return;
         if (cars == null || cars[0] == null) MakeAssets();
         // The adverts are made with the first scene and kept.
         if (Object.FindObjectOfType(typeof(Ads)) == null) new GameObject("Ads").AddComponent<Ads>();
@@ -36,7 +36,6 @@ public static class Scenes
         new GameObject("Brake Discs").AddComponent<MoveBrakeDisc>().rimOffsets = new[] { 0.02f, 0.05f, 0.08f };
         if (scene == "Menu") BuildMenu();
         else BuildTrack(scene);
-        return true;
     }
 
     static void BuildMenu()

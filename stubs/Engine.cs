@@ -29,8 +29,8 @@ namespace UnityEngine
         static List<MonoBehaviour> pendingAwake;
         static long made, seq, frame;
 
-        /// <summary>Builds the named scene's objects; false where there is no such scene.</summary>
-        public static Func<string, bool> SceneBuilder;
+        /// <summary>Builds the named scene's objects; a scene it does not know stays empty.</summary>
+        public static Action<string> SceneBuilder;
         public static string SceneName { get; private set; }
         public static int SceneLoads { get; private set; }
 
