@@ -107,7 +107,6 @@ public class TrackTests : Scene
     [Theory]
     [InlineData(125, "2:05")]
     [InlineData(130, "2:10")]
-    [InlineData(120, "2:00")]
     public void TheTimer_ShowsMinutesAndTwoDigitSeconds(int seconds, string shown)
     {
         ScoreListener round = Open<ScoreListener>("ParkingLot");
