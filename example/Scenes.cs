@@ -173,11 +173,11 @@ public static class Scenes
         return go;
     }
 
-    static T Placeholder<T>(string name) where T : Component
+    static T Placeholder<T>(string name) where T : Component, new()
     {
         GameObject go = new GameObject(name);
         if (typeof(T) == typeof(Button)) go.AddComponent<Image>();
-        return (T)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(typeof(T)).Invoke(go, null);
+        return go.AddComponent<T>();
     }
 
     // Gives every empty UI field of a script a placeholder named after it: a canvas for the
