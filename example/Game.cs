@@ -16,6 +16,8 @@ using Object = UnityEngine.Object;
 public static class Game
 {
     public const float FrameTime = 0.02f;
+    /// <summary>The time between a player's taps: the example lets it pass after each typed line.</summary>
+    public const float TapTime = 0.1f;
     const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
     static readonly Regex Segment = new Regex(@"^(\w+)(?:\[(\d+)\])?$");
     static Dictionary<GameObject, (bool on, string text, bool root)> screen;
@@ -25,6 +27,7 @@ public static class Game
     {
         Reset(false);
         Load("Menu");
+        Wait(TapTime);
         Watch();
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -35,6 +38,7 @@ public static class Game
             {
                 object result = Run(line);
                 if (result != null) Console.WriteLine(Show(result));
+                if (!line.StartsWith("wait ")) Wait(TapTime);
             }
             catch (Exception e)
             {
@@ -110,14 +114,21 @@ public static class Game
         return Evaluate(path.Substring(0, path.LastIndexOf('.')), out type);
     }
 
-    /// <summary>A type's object in the loaded scene (or its static side), then its members in turn.</summary>
+    /// <summary>
+    /// A type's object in the loaded scene (or its static side), or else an active object of that
+    /// name, then its members in turn.
+    /// </summary>
     static object Evaluate(string path, out Type type)
     {
         string[] parts = path.Split('.');
-        type = new[] { typeof(Menu).Assembly, typeof(GameObject).Assembly }.SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == parts[0] && !t.IsNested)
-            ?? throw new Exception("no type " + parts[0]);
+        type = TypeNamed(parts[0]);
         object value = null;
-        if (typeof(Component).IsAssignableFrom(type))
+        if (type == null)
+        {
+            value = GameObject.Find(parts[0]) ?? throw new Exception("no type or object " + parts[0]);
+            type = typeof(GameObject);
+        }
+        else if (typeof(Component).IsAssignableFrom(type))
         {
             value = Object.FindObjectOfType(type) ?? throw new Exception("no " + parts[0] + " in this scene");
         }
@@ -129,10 +140,21 @@ public static class Game
         return value;
     }
 
-    // A field or property, with "[i]" picking an item of it.
+    static Type TypeNamed(string name)
+    {
+        return new[] { typeof(Menu).Assembly, typeof(GameObject).Assembly }.SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name && !t.IsNested);
+    }
+
+    // A field or property, with "[i]" picking an item of it, or the object's component of that type.
     static object Get(object target, Type type, string segment)
     {
         Match m = Segment.Match(segment);
+        GameObject owner = target as GameObject ?? (target as Component)?.gameObject;
+        Type component = TypeNamed(segment);
+        if (owner != null && component != null && typeof(Component).IsAssignableFrom(component))
+        {
+            return typeof(GameObject).GetMethod("GetComponent").MakeGenericMethod(component).Invoke(owner, null);
+        }
         MemberInfo member = Field(type, m.Groups[1].Value);
         object value = member is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)member).GetValue(target);
         return m.Groups[2].Success ? ((IList)value)[int.Parse(m.Groups[2].Value)] : value;
@@ -157,20 +179,21 @@ public static class Game
 
     static string Show(object value)
     {
+        if (value is Transform t && t != null) return string.Join(", ", t.Cast<Transform>().Select(c => c.name));
         if (value is Object o) return o == null ? "null" : o.name;
         if (value is IList list && !(value is string)) return string.Join(", ", list.Cast<object>().Select(Show));
         return Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
-    // Prints the objects switched on or off and the texts changed since the last look; after a
-    // scene load, only the new scene's texts.
+    // Prints the objects switched on or off and the texts changed (a disabled text is hidden) since
+    // the last look; after a scene load, only the new scene's shown texts.
     static void Watch()
     {
         var now = new Dictionary<GameObject, (bool on, string text, bool root)>();
         foreach (GameObject go in Engine.SceneObjects)
         {
             Text text = go.GetComponent<Text>();
-            now[go] = (go.activeSelf, text == null ? null : text.text, go.transform.parent == null);
+            now[go] = (go.activeSelf, text == null || !text.enabled ? null : text.text, go.transform.parent == null);
         }
         bool sameScene = screen != null && screenLoads == Engine.SceneLoads;
         foreach (var p in now)
@@ -178,7 +201,7 @@ public static class Game
             if (sameScene && screen.TryGetValue(p.Key, out var was))
             {
                 if (was.on != p.Value.on) Console.WriteLine(p.Key.name + ": " + (p.Value.on ? "on" : "off"));
-                if (was.text != p.Value.text) Console.WriteLine(p.Key.name + ": " + p.Value.text);
+                if (was.text != p.Value.text) Console.WriteLine(p.Key.name + ": " + (p.Value.text ?? "hidden"));
                 continue;
             }
             if (sameScene && p.Value.root) Console.WriteLine(p.Key.name + ": on");
