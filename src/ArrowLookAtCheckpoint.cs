@@ -20,9 +20,9 @@ public class ArrowLookAtCheckpoint : MonoBehaviour
         {
             //Find target rotation based on current checkpoint
             targetRotation = Quaternion.LookRotation(checkpoints.spawnedCheckpoint.transform.position - transform.position);
-            // Only x, y and w follow the look rotation; z is taken from the arrow's own current
-            // rotation.
-            targetRotation = new Quaternion(targetRotation.x, targetRotation.y, arrow.rotation.z, targetRotation.w);
+            // Only the x and y angles follow the look rotation; the z angle is taken from the arrow's
+            // own current rotation.
+            targetRotation = Quaternion.Euler(targetRotation.eulerAngles.x, targetRotation.eulerAngles.y, arrow.rotation.eulerAngles.z);
 
             // Turn rate scales with speed times frame time, so a speed of 0 leaves the arrow
             // frozen.

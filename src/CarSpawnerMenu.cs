@@ -160,11 +160,14 @@ public class CarSpawnerMenu : MonoBehaviour
         }
         // Stiffness is not saved; it is always reset to this value.
         suspensionStiffness = 80000;
-        // A roll cage is stored as a float, where 1 means present. This method only ever sets the
-        // flag to true and never clears it.
+        // A roll cage is stored as a float, where 1 means present.
         if (PlayerPrefs.GetFloat(carIndex + "_HASROLLCAGE") == 1)
         {
             hasRollcage = true;
+        }
+        else
+        {
+            hasRollcage = false;
         }
         // The spoiler slot is always 1 here, so SpawnSpoiler looks for the object "spoiler1".
         spoilerIndex = 1;
@@ -324,7 +327,7 @@ public class CarSpawnerMenu : MonoBehaviour
 
         // The engine sound is muted and its volume range set to zero, so the car stays silent in
         // the garage.
-        carController = FindObjectOfType(typeof(RCC_CarControllerV3)) as RCC_CarControllerV3;
+        carController = spawnedCar.GetComponent<RCC_CarControllerV3>();
         carController.MuteEngineStart();
         carController.minEngineSoundVolume = 0;
         carController.maxEngineSoundVolume = 0;

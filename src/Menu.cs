@@ -572,6 +572,7 @@ public class Menu : MonoBehaviour
         BackFromGaragePurchase();
         BackFromWeight();
         engineCanvas.SetActive(true);
+        stageIndex = PlayerPrefs.GetInt(carSpawner.carIndex + "_STAGEINDEX");
         RefreshCarPower();
         WhiteOutEverySelectButton();
         engineSelectButton.image.color = Color.grey;

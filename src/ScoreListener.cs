@@ -198,7 +198,7 @@ public class ScoreListener : MonoBehaviour {
             PlayerPrefs.SetInt(sceneName + "_HIGHSCORE", Mathf.RoundToInt(score));
             PlayerPrefs.Save();
         }
-        specialEventBonus_.text = PlayerPrefs.GetInt(sceneName + "_HIGHSCORE").ToString();
+        highestScore.text = PlayerPrefs.GetInt(sceneName + "_HIGHSCORE").ToString();
         Social.ReportScore(Mathf.RoundToInt(score), leaderboardId, success => { });
 
 		if (ads.HasRewardedVideo()) doubleMoneyButton.SetActive(true);

@@ -63,6 +63,20 @@ namespace UnityEngine
             return Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
         }
 
+        // The angles that Euler turns back into this rotation, each in 0..360.
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double ex = Math.Asin(Math.Max(-1, Math.Min(1, 2 * (w * x - y * z))));
+                double ey = Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
+                double ez = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
+                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+            }
+        }
+
+        static float Degrees(double radians) { return (float)((radians * 180 / Math.PI + 360) % 360); }
+
         static Quaternion Axis(float ax, float ay, float az, float degrees)
         {
             double half = degrees * Math.PI / 360.0;

@@ -174,6 +174,17 @@ public class GarageTests : Scene
         menu.SetStage(3);
         menu.BackFromEngine();
         Assert.Equal(2, menu.stageIndex);
+
+        // Each car's own saved stage comes up after browsing to another car and back.
+        menu.ToGarage();
+        menu.PreviousCar();
+        menu.ToEngine();
+        Assert.Equal("Stock", menu.stage.text);
+        menu.ToGarage();
+        menu.NextCar();
+        menu.ToEngine();
+        Assert.Equal("Stage 2", menu.stage.text);
+        Assert.Equal(2, PlayerPrefs.GetInt("1_STAGEINDEX"));
     }
 
     [Fact]

@@ -122,7 +122,7 @@ public class TrackTests : Scene
         round.score = 4000;
         round.GameOver();
         Assert.Equal(5000, PlayerPrefs.GetInt("ParkingLot_HIGHSCORE"));
-        Assert.Equal("5000", round.specialEventBonus_.text);
+        Assert.Equal("5000", round.highestScore.text);
     }
 
     [Fact]
@@ -189,9 +189,17 @@ public class TrackTests : Scene
 
         Game.Wait(2f);
 
-        Quaternion arrow = Find<ArrowLookAtCheckpoint>().transform.rotation;
-        Assert.Equal(0.383f, arrow.y, 2);
-        Assert.Equal(0.924f, arrow.w, 2);
+        Transform arrow = Find<ArrowLookAtCheckpoint>().transform;
+        Assert.Equal(0.383f, arrow.rotation.y, 2);
+        Assert.Equal(0.924f, arrow.rotation.w, 2);
+
+        // Seen from above, the arrow tips down to point straight at the checkpoint.
+        arrow.position = new Vector3(0, 42.43f, 0);
+        Game.Wait(2f);
+        Vector3 forward = arrow.rotation * new Vector3(0, 0, 1);
+        Assert.Equal(0.5f, forward.x, 2);
+        Assert.Equal(-0.707f, forward.y, 2);
+        Assert.Equal(0.5f, forward.z, 2);
     }
 
     // A checkpoint within its reach of 5 is taken: 10 seconds more and the next point.
