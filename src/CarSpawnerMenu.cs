@@ -415,13 +415,13 @@ public class CarSpawnerMenu : MonoBehaviour
     {
         if (hasRollcage)
         {
-            GameObject temp = GameObject.Find("rollcage");
-            temp.GetComponent<MeshRenderer>().enabled = true;
+            GameObject rollcage = GameObject.Find("rollcage");
+            rollcage.GetComponent<MeshRenderer>().enabled = true;
         }
         else
         {
-            GameObject temp = GameObject.Find("rollcage");
-            temp.GetComponent<MeshRenderer>().enabled = false;
+            GameObject rollcage = GameObject.Find("rollcage");
+            rollcage.GetComponent<MeshRenderer>().enabled = false;
         }
     }
     /// <summary>
@@ -430,7 +430,7 @@ public class CarSpawnerMenu : MonoBehaviour
     /// </summary>
     public void SpawnSpoiler(RCC_CarControllerV3 car, RCC_ChangableSpoilers.Cars cars)
     {
-        GameObject temp = GameObject.Find("Chassis");
+        GameObject chassis = GameObject.Find("Chassis");
         spoilerPosition = GameObject.Find("spoiler" + spoilerIndex);
         spoiler = Instantiate(cars.spoilers[spoilerIndex], transform.position, transform.rotation);
         spoiler.transform.parent = spoilerPosition.transform;
@@ -459,12 +459,12 @@ public class CarSpawnerMenu : MonoBehaviour
                     Destroy(child.gameObject);
                 }
             }
-            GameObject temp = (GameObject)Instantiate(cars[carIndex].stockRim, car.allWheelColliders[i].wheelModel.position, car.allWheelColliders[i].wheelModel.rotation, car.allWheelColliders[i].wheelModel);
+            GameObject stock = Instantiate(cars[carIndex].stockRim, car.allWheelColliders[i].wheelModel.position, car.allWheelColliders[i].wheelModel.rotation, car.allWheelColliders[i].wheelModel);
             // Wheels with a positive local X sit on the other side of the car, so the rim is
             // mirrored on X to face outward.
             if (car.allWheelColliders[i].wheelModel.localPosition.x > 0)
             {
-                temp.transform.localScale = new Vector3(temp.transform.localScale.x * -1, temp.transform.localScale.y, temp.transform.localScale.z);
+                stock.transform.localScale = new Vector3(stock.transform.localScale.x * -1, stock.transform.localScale.y, stock.transform.localScale.z);
             }
         }
     }
@@ -491,12 +491,12 @@ public class CarSpawnerMenu : MonoBehaviour
                     Destroy(child.gameObject);
                 }
             }
-            GameObject temp = (GameObject)Instantiate(wheel.wheel.gameObject, car.allWheelColliders[i].wheelModel.position, car.allWheelColliders[i].wheelModel.rotation, car.allWheelColliders[i].wheelModel);
+            GameObject wheelModel = Instantiate(wheel.wheel.gameObject, car.allWheelColliders[i].wheelModel.position, car.allWheelColliders[i].wheelModel.rotation, car.allWheelColliders[i].wheelModel);
 
             // The rim is mirrored on the positive-X side so that both sides face outward.
             if (car.allWheelColliders[i].wheelModel.localPosition.x > 0)
             {
-                temp.transform.localScale = new Vector3(temp.transform.localScale.x * -1, temp.transform.localScale.y, temp.transform.localScale.z);
+                wheelModel.transform.localScale = new Vector3(wheelModel.transform.localScale.x * -1, wheelModel.transform.localScale.y, wheelModel.transform.localScale.z);
             }
         }
 
