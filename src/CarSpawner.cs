@@ -404,22 +404,22 @@ public class CarSpawner : MonoBehaviour
         
         // Left moves by -offset and right by +offset along world x. For example, 0.05 spreads the
         // pair 0.1 apart along that axis.
-        Vector3 pos = FL_Wheel.transform.position;
-        pos.x = pos.x - frontOffset;
-        FL_Wheel.transform.position = pos;
-        Vector3 pos2 = FR_Wheel.transform.position;
-        pos2.x = pos2.x + frontOffset;
-        FR_Wheel.transform.position = pos2;
+        Vector3 flWheelPosition = FL_Wheel.transform.position;
+        flWheelPosition.x = flWheelPosition.x - frontOffset;
+        FL_Wheel.transform.position = flWheelPosition;
+        Vector3 frWheelPosition = FR_Wheel.transform.position;
+        frWheelPosition.x = frWheelPosition.x + frontOffset;
+        FR_Wheel.transform.position = frWheelPosition;
 
     }
     public void SetRearOffset(float rearOffset)
     {
-        Vector3 pos = RL_Wheel.transform.position;
-        pos.x = pos.x - rearOffset;
-        RL_Wheel.transform.position = pos;
-        Vector3 pos2 = RR_Wheel.transform.position;
-        pos2.x = pos2.x + rearOffset;
-        RR_Wheel.transform.position = pos2;
+        Vector3 rlWheelPosition = RL_Wheel.transform.position;
+        rlWheelPosition.x = rlWheelPosition.x - rearOffset;
+        RL_Wheel.transform.position = rlWheelPosition;
+        Vector3 rrWheelPosition = RR_Wheel.transform.position;
+        rrWheelPosition.x = rrWheelPosition.x + rearOffset;
+        RR_Wheel.transform.position = rrWheelPosition;
     }
 
     public void SetFrontCamber(float frontCamber)

@@ -536,18 +536,18 @@ public class CarSpawnerMenu : MonoBehaviour
     /// </summary>
     public void SetOffset(float offset)
     {
-        Vector3 temppos1 = FL_Wheel.transform.position;
-        temppos1.x = flposition - (offset * (1 + (FL_Wheel.GetComponent<RCC_WheelCollider>().camber) / 9f));
-        FL_Wheel.transform.position = temppos1;
-        Vector3 temppos2 = FR_Wheel.transform.position;
-        temppos2.x = frposition + (offset * (1 + (FR_Wheel.GetComponent<RCC_WheelCollider>().camber) / 9f));
-        FR_Wheel.transform.position = temppos2;
-        Vector3 temppos3 = RL_Wheel.transform.position;
-        temppos3.x = rlposition - (offset * (1 + (RL_Wheel.GetComponent<RCC_WheelCollider>().camber) / 9f));
-        RL_Wheel.transform.position = temppos3;
-        Vector3 temppos4 = RR_Wheel.transform.position;
-        temppos4.x = rrposition + (offset * (1 + (RR_Wheel.GetComponent<RCC_WheelCollider>().camber) / 9f));
-        RR_Wheel.transform.position = temppos4;
+        Vector3 flWheelPosition = FL_Wheel.transform.position;
+        flWheelPosition.x = flposition - (offset * (1 + (FL_Wheel.GetComponent<RCC_WheelCollider>().camber) / 9f));
+        FL_Wheel.transform.position = flWheelPosition;
+        Vector3 frWheelPosition = FR_Wheel.transform.position;
+        frWheelPosition.x = frposition + (offset * (1 + (FR_Wheel.GetComponent<RCC_WheelCollider>().camber) / 9f));
+        FR_Wheel.transform.position = frWheelPosition;
+        Vector3 rlWheelPosition = RL_Wheel.transform.position;
+        rlWheelPosition.x = rlposition - (offset * (1 + (RL_Wheel.GetComponent<RCC_WheelCollider>().camber) / 9f));
+        RL_Wheel.transform.position = rlWheelPosition;
+        Vector3 rrWheelPosition = RR_Wheel.transform.position;
+        rrWheelPosition.x = rrposition + (offset * (1 + (RR_Wheel.GetComponent<RCC_WheelCollider>().camber) / 9f));
+        RR_Wheel.transform.position = rrWheelPosition;
     }
     /// <summary>
     /// This moves the wheels from where they are now, not from the spawn X, so each call adds to
@@ -555,24 +555,24 @@ public class CarSpawnerMenu : MonoBehaviour
     /// </summary>
     public void SetFrontOffset(float frontOffset)
     {
-        Vector3 temppos1 = FL_Wheel.transform.position;
-        temppos1.x = temppos1.x - frontOffset;
-        FL_Wheel.transform.position = temppos1;
-        Vector3 temppos2 = FR_Wheel.transform.position;
-        temppos2.x = temppos2.x + frontOffset;
-        FR_Wheel.transform.position = temppos2;
+        Vector3 flWheelPosition = FL_Wheel.transform.position;
+        flWheelPosition.x = flWheelPosition.x - frontOffset;
+        FL_Wheel.transform.position = flWheelPosition;
+        Vector3 frWheelPosition = FR_Wheel.transform.position;
+        frWheelPosition.x = frWheelPosition.x + frontOffset;
+        FR_Wheel.transform.position = frWheelPosition;
     }
     /// <summary>
     /// This moves the rear wheels from where they are now, so each call adds to the last one.
     /// </summary>
     public void SetRearOffset(float rearOffset)
     {
-        Vector3 temppos1 = RL_Wheel.transform.position;
-        temppos1.x = temppos1.x - rearOffset;
-        RL_Wheel.transform.position = temppos1;
-        Vector3 temppos2 = RR_Wheel.transform.position;
-        temppos2.x = temppos2.x + rearOffset;
-        RR_Wheel.transform.position = temppos2;
+        Vector3 rlWheelPosition = RL_Wheel.transform.position;
+        rlWheelPosition.x = rlWheelPosition.x - rearOffset;
+        RL_Wheel.transform.position = rlWheelPosition;
+        Vector3 rrWheelPosition = RR_Wheel.transform.position;
+        rrWheelPosition.x = rrWheelPosition.x + rearOffset;
+        RR_Wheel.transform.position = rrWheelPosition;
     }
     public void SetFrontCamber(float frontCamber)
     {
