@@ -381,7 +381,7 @@ public class CarSpawner : MonoBehaviour
     }
 
     //Set individual suspension vvalues for each wheel
-    public void SetSuspension(float height, float stifness)
+    public void SetSuspension(float height, float stiffness)
     {
         FR_Wheel.GetComponent<WheelCollider>().suspensionDistance = height;
         FL_Wheel.GetComponent<WheelCollider>().suspensionDistance = height;
@@ -389,14 +389,14 @@ public class CarSpawner : MonoBehaviour
         RR_Wheel.GetComponent<WheelCollider>().suspensionDistance = height;
         // Only the spring changes. Damper and target position are copied from the front-right
         // wheel and applied to all four.
-        JointSpring js = new JointSpring();
-        js.spring = stifness;
-        js.damper = FR_Wheel.GetComponent<WheelCollider>().suspensionSpring.damper;
-        js.targetPosition = FR_Wheel.GetComponent<WheelCollider>().suspensionSpring.targetPosition;
-        FL_Wheel.GetComponent<WheelCollider>().suspensionSpring = js;
-        FR_Wheel.GetComponent<WheelCollider>().suspensionSpring = js;
-        RL_Wheel.GetComponent<WheelCollider>().suspensionSpring = js;
-        RR_Wheel.GetComponent<WheelCollider>().suspensionSpring = js;
+        JointSpring spring = new JointSpring();
+        spring.spring = stiffness;
+        spring.damper = FR_Wheel.GetComponent<WheelCollider>().suspensionSpring.damper;
+        spring.targetPosition = FR_Wheel.GetComponent<WheelCollider>().suspensionSpring.targetPosition;
+        FL_Wheel.GetComponent<WheelCollider>().suspensionSpring = spring;
+        FR_Wheel.GetComponent<WheelCollider>().suspensionSpring = spring;
+        RL_Wheel.GetComponent<WheelCollider>().suspensionSpring = spring;
+        RR_Wheel.GetComponent<WheelCollider>().suspensionSpring = spring;
 
     }
     public void SetFrontOffset(float frontOffset)

@@ -513,15 +513,14 @@ public class CarSpawnerMenu : MonoBehaviour
     /// position are copied from the front-right wheel, so only the stiffness changes, and all four
     /// wheels get the same spring.
     /// </summary>
-    public void SetSuspension(float height, float stifness)
+    public void SetSuspension(float height, float stiffness)
     {
         FR_Wheel.GetComponent<WheelCollider>().suspensionDistance = height;
         FL_Wheel.GetComponent<WheelCollider>().suspensionDistance = height;
         RL_Wheel.GetComponent<WheelCollider>().suspensionDistance = height;
         RR_Wheel.GetComponent<WheelCollider>().suspensionDistance = height;
-        JointSpring spring;
-        spring = new JointSpring();
-        spring.spring = stifness;
+        JointSpring spring = new JointSpring();
+        spring.spring = stiffness;
         spring.damper = FR_Wheel.GetComponent<WheelCollider>().suspensionSpring.damper;
         spring.targetPosition = FR_Wheel.GetComponent<WheelCollider>().suspensionSpring.targetPosition;
         FL_Wheel.GetComponent<WheelCollider>().suspensionSpring = spring;
